@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class Artefact
+{
+    private Cultures _cuture;
+    private Sprite   _image;
+    private int      _artefactId;
+
+    private static int _artefactCount;
+    public         Cultures Culture     { get => _cuture; }
+    public         Sprite   Image       { get => _image; }
+    public         int      ArtefactId  { get => _artefactId; }
+
+    // constructor
+    public Artefact(Sprite image, Cultures culture)
+    {
+        _image = image;
+        _cuture = culture;
+        _artefactCount++;
+        _artefactId = _artefactCount;
+    }
+}

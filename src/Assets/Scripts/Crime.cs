@@ -1,0 +1,1 @@
+public enum Crimes { Steal, Dynamite, StealInventory }
