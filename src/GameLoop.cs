@@ -397,6 +397,7 @@ public class GameLoop : MonoBehaviour
 
         if (Inventory.IsFull is true) { return; }
 
+        _takeArtefact.Invoke();
         _artefactMoving = true;
         _artifactImageAnimator.SetTrigger("ToInv");
     }
@@ -419,6 +420,7 @@ public class GameLoop : MonoBehaviour
 
         if (_currentPassenger.Artefact == null) { return; }
 
+        _takeArtefact.Invoke();
         _artefactDeleting = true;
         _artifactImageAnimator.SetTrigger("Delete");
     }
@@ -446,6 +448,7 @@ public class GameLoop : MonoBehaviour
         if (artefact == null) { return; }
 
         _currentPassenger.GiveArtefact(artefact);
+        _giftArtefact.Invoke();
         _artifactImageAnimator.Play("ArtefactAppear");
         _artifactImage.sprite = _currentPassenger.Artefact.Image;
         _artifactImage.color = Color.white;

@@ -39,6 +39,7 @@ public class Inventory : MonoBehaviour
             {
                 _artefacts[i] = artefact;
                 DisplayArtefacts(i);
+                _addToInventory.Invoke();
                 return true;
             }
         }
@@ -82,6 +83,14 @@ public class Inventory : MonoBehaviour
         Animator animator = _inventoryImages[index].GetComponent<Animator>();
         AnimationClip clip = animator.runtimeAnimatorController.animationClips.Where(c => c.name == "InventoryDisappear").First();
         animator.SetTrigger("Delete");
+        StartCoroutine(DiscardAfter(index, clip.length));
+    }
+
+    private System.Collections.IEnumerator DiscardAfter(int index, float seconds)
+    {
+        yield return new WaitForSeconds(seconds);
+        TakeArtefact(index);
+        _discardFromInventory.Invoke();
     }
 
     public bool ItemExists(int index) => _artefacts[index] != null;
