@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameLength = 0.02f;
+        const float FrameLength = 0.02f;
 
         static readonly List<(string Name, Action Build)> _scenes = new List<(string Name, Action Build)>();
         static int _scene;
