@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class Artefact
 {
-    private Cultures _cuture;
+    private Cultures _culture;
     private Sprite   _image;
     private int      _artefactId;
 
     private static int _artefactCount;
-    public         Cultures Culture     { get => _cuture; }
+    public         Cultures Culture     { get => _culture; }
     public         Sprite   Image       { get => _image; }
     public         int      ArtefactId  { get => _artefactId; }
 
@@ -15,7 +15,7 @@ public class Artefact
     public Artefact(Sprite image, Cultures culture)
     {
         _image = image;
-        _cuture = culture;
+        _culture = culture;
         _artefactCount++;
         _artefactId = _artefactCount;
     }

@@ -36,13 +36,13 @@ public abstract class ElBandidoBase :MonoBehaviour,
     {
         AnimationClip clip = _animator.runtimeAnimatorController.animationClips[_animator.runtimeAnimatorController.animationClips.Length - 1];
 
-        var functionName = new AnimationEvent()
+        var crimeEvent = new AnimationEvent()
         {
             time = clip.length,
             functionName = "OnAccomplishCrime",
             stringParameter = clip.name
         };
 
-        clip.AddEvent(functionName);
+        clip.AddEvent(crimeEvent);
     }
 }
