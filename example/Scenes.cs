@@ -116,7 +116,7 @@ public static class Scenes
             int slot = i;
             Image image = Picture("Slot" + (slot + 1), inventoryPanel);
             image.sprite = null;
-            image.color = new Color(0, 0, 0, 0);
+            image.color = Color.clear;
             Animate(image.gameObject, Clip("InventoryStart", 0), Clip("ArtefactAppear", 0.3f), Clip("InventoryDisappear", 0.5f)).runtimeAnimatorController.triggers["Delete"] = "InventoryDisappear";
             slots.Add(image);
             Button("Give" + (slot + 1), inventoryPanel, () => loop.Give(slot));

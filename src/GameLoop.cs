@@ -407,9 +407,9 @@ public class GameLoop : MonoBehaviour
         // grab artefact from character and send it to inventory
         _currentPassenger.TakeArtefact(out Artefact artefact);
         _artifactImage.sprite = _emptySlot;
-        _artifactImage.color = new Color(0, 0, 0, 0);
+        _artifactImage.color = Color.clear;
         _artifactMarker.sprite = _emptySlot;
-        _artifactMarker.color = new Color(0, 0, 0, 0);
+        _artifactMarker.color = Color.clear;
         _inventory.AddArtefact(artefact);
         _artefactMoving = false;
     }
@@ -430,9 +430,9 @@ public class GameLoop : MonoBehaviour
         // grab artefact from character and discard it
         _currentPassenger.TakeArtefact(out _);
         _artifactImage.sprite = _emptySlot;
-        _artifactImage.color = new Color(0, 0, 0, 0);
+        _artifactImage.color = Color.clear;
         _artifactMarker.sprite = _emptySlot;
-        _artifactMarker.color = new Color(0, 0, 0, 0);
+        _artifactMarker.color = Color.clear;
         _artefactDeleting = false;
     }
 

@@ -66,13 +66,13 @@ public class Inventory : MonoBehaviour
         {
             _inventoryImages[index].GetComponent<Animator>().Play("ArtefactAppear");
             _inventoryImages[index].sprite = _artefacts[index].Image;
-            _inventoryImages[index].color = new Color(1, 1, 1, 1);
+            _inventoryImages[index].color = Color.white;
         }
         else
         {
             _inventoryImages[index].GetComponent<Animator>().Play("InventoryStart");
             _inventoryImages[index].sprite = null;
-            _inventoryImages[index].color = new Color(0, 0, 0, 0);
+            _inventoryImages[index].color = Color.clear;
         }
         GetComponent<Image>().color = _artefacts.Where(a => a != null).Count() == _maxInventorySpace ? new Color(0.7f, 0.7f, 0.7f, 1) : Color.white;
     }
