@@ -192,10 +192,9 @@ public class GameLoop : MonoBehaviour
         }
 
         Passenger newPassenger = GetRandomPassenger();
-        Artefact artefact = GetRandomArtefact();
 
         // set the passenger's artefact and display it
-        newPassenger.Artefact = artefact;
+        newPassenger.Artefact = GetRandomArtefact();
         _artifactImage.color = Color.white;
         _artifactImage.sprite = newPassenger.Artefact.Image;
         _artifactMarker.color = Color.white;
@@ -334,36 +333,36 @@ public class GameLoop : MonoBehaviour
             case 0:
                 if (_previousBandido != 0)
                 {
-                    bandido = Instantiate(_bandidos[0], _bandidosParents[0]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[0], _bandidosParents[0]);
                     _previousBandido = 0;
                 }
                 else
                 {
-                    bandido = Instantiate(_bandidos[1], _bandidosParents[1]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[1], _bandidosParents[1]);
                     _previousBandido = 1;
                 }
                 break;
             case 1:
                 if (_previousBandido != 1)
                 {
-                    bandido = Instantiate(_bandidos[1], _bandidosParents[1]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[1], _bandidosParents[1]);
                     _previousBandido = 1;
                 }
                 else
                 {
-                    bandido = Instantiate(_bandidos[2], _bandidosParents[2]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[2], _bandidosParents[2]);
                     _previousBandido = 2;
                 }
                 break;
             case 2:
                 if (_previousBandido != 2)
                 {
-                    bandido = Instantiate(_bandidos[2], _bandidosParents[2]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[2], _bandidosParents[2]);
                     _previousBandido = 2;
                 }
                 else
                 {
-                    bandido = Instantiate(_bandidos[0], _bandidosParents[0]).GetComponent<ElBandidoBase>();
+                    bandido = Instantiate(_bandidos[0], _bandidosParents[0]);
                     _previousBandido = 0;
                 }
                 break;
